@@ -1,6 +1,5 @@
 using Microsoft.SharePoint;
 using System.Linq.Expressions;
-using Microsoft.SharePoint.Utilities;
 using System.Net.Mail;
 
 namespace Catalyst.SharePoint.Utilities
