@@ -15,8 +15,9 @@ namespace Catalyst.SharePoint.Utilities
 
         public static WindowsIdentity CreateSharePointAdmin()
         {
-            // This handle is overwritten by the LogonUser out parameter below before it is used.
+            // This token is closed, and the handle overwritten by the LogonUser out parameter below.
             IntPtr spPtr = GetSharePointAdminToken();
+            CloseHandle(spPtr);
             WindowsIdentity wid = null;
 
             string adUsername = ConfigurationManager.AppSettings["HybridProvider_ADDomainBlackslashUsername"];
@@ -78,8 +79,8 @@ namespace Catalyst.SharePoint.Utilities
             }
             finally
             {
-                // The token is closed here, yet its value is still returned below.
-                if (spPtr != IntPtr.Zero)
+                // The token is closed here only when the logon failed; on success the caller owns it.
+                if (!result && spPtr != IntPtr.Zero)
                     CloseHandle(spPtr);
             }
 

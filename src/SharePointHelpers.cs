@@ -80,63 +80,44 @@ namespace Catalyst.SharePoint.Utilities
             // The site URL comes from the "SharePointSite" appSetting.
             SPSite spSite = new SPSite(ConfigurationManager.AppSettings["SharePointSite"]);
 
-            // The using block disposes the site as the method returns, so the caller receives an
-            // already disposed SPSite.
-            using (spSite)
-            {
-
-                spSite.AllowUnsafeUpdates = true;
-                return spSite;
-            }
+            // The caller owns the site and disposes it.
+            spSite.AllowUnsafeUpdates = true;
+            return spSite;
         }
 
         public static SPWeb GetWeb(Guid webID)
         {
             SPSite spSite = NewSite();
 
-            using (spSite)
+            try
             {
-                try
-                {
-                    // Any failure opening the web, such as an unknown id, makes this method return
-                    // null.
-                    SPWeb spWeb = spSite.OpenWeb(webID);
+                // Any failure opening the web, such as an unknown id, makes this method return
+                // null. The caller owns the returned web and its site.
+                SPWeb spWeb = spSite.OpenWeb(webID);
 
-                    using (spWeb)
-                    {
-                        spWeb.AllowUnsafeUpdates = true;
-                        return spWeb;
-                    }
-                }
-                catch (Exception) { return null; }
+                spWeb.AllowUnsafeUpdates = true;
+                return spWeb;
             }
+            catch (Exception) { spSite.Dispose(); return null; }
         }
 
         public static SPWeb GetRootWeb()
         {
             SPSite newSite = NewSite();
 
-            using (newSite)
-            {
-                SPWeb web = newSite.RootWeb;
+            SPWeb web = newSite.RootWeb;
 
-                // The returned web is disposed on exit, as is its parent site.
-                using (web)
-                {
-                    web.AllowUnsafeUpdates = true;
-                    return web;
-                }
-            }
+            // The root web belongs to its site, which the caller owns and disposes.
+            web.AllowUnsafeUpdates = true;
+            return web;
         }
 
         public static SPWebCollection GetAllWebs()
         {
             SPSite spSite = NewSite();
 
-            using (spSite)
-            {
-                return spSite.AllWebs;
-            }
+            // The webs belong to their site, which the caller owns and disposes.
+            return spSite.AllWebs;
         }
 
         public static string ConvertFromCamelCase(string text)

@@ -39,6 +39,7 @@ namespace Catalyst.SharePoint.Utilities.Tests
             SPSite site = new SPSite(ConfigurationManager.AppSettings["SharePointSite"]);
             SPWeb added = site.AllWebs.Add("team");
 
+            Assert.Equal(site.RootWeb.ID, SharePointHelpers.NewSite().RootWeb.ID);
             Assert.Equal(added.ID, SharePointHelpers.GetWeb(added.ID).ID);
             Assert.Null(SharePointHelpers.GetWeb(Guid.NewGuid()));
             Assert.Equal(site.RootWeb.ID, SharePointHelpers.GetRootWeb().ID);

@@ -1,5 +1,7 @@
 // Stand-in for SharePoint, the host program, which can't be had here: a site is a list of webs
 // kept in memory per URL. Only the members that the library, the example and the tests call.
+// A disposed site or web throws ObjectDisposedException on use; webs are shared by every SPSite
+// of a URL, so a disposed web stays disposed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +14,7 @@ namespace Microsoft.SharePoint
     {
         private static Dictionary<string, SPWebCollection> sites = new Dictionary<string, SPWebCollection>();
         private SPWebCollection webs;
+        private bool disposed;
 
         public SPSite(string url)
         {
@@ -29,16 +32,17 @@ namespace Microsoft.SharePoint
 
         public SPWeb RootWeb
         {
-            get { return webs.Root; }
+            get { CheckDisposed(); return webs.Root; }
         }
 
         public SPWebCollection AllWebs
         {
-            get { return webs; }
+            get { CheckDisposed(); return webs; }
         }
 
         public SPWeb OpenWeb(Guid id)
         {
+            CheckDisposed();
             foreach (SPWeb web in webs)
             {
                 if (web.ID == id)
@@ -51,25 +55,53 @@ namespace Microsoft.SharePoint
 
         public void Dispose()
         {
+            disposed = true;
+        }
+
+        private void CheckDisposed()
+        {
+            if (disposed)
+            {
+                throw new ObjectDisposedException("SPSite");
+            }
         }
     }
 
     public class SPWeb : IDisposable
     {
+        private Guid id;
+        private string url;
+        private bool disposed;
+
         internal SPWeb(string url)
         {
-            ID = Guid.NewGuid();
-            Url = url;
+            id = Guid.NewGuid();
+            this.url = url;
         }
 
-        public Guid ID { get; private set; }
+        public Guid ID
+        {
+            get { CheckDisposed(); return id; }
+        }
 
-        public string Url { get; private set; }
+        public string Url
+        {
+            get { CheckDisposed(); return url; }
+        }
 
         public bool AllowUnsafeUpdates { get; set; }
 
         public void Dispose()
         {
+            disposed = true;
+        }
+
+        private void CheckDisposed()
+        {
+            if (disposed)
+            {
+                throw new ObjectDisposedException("SPWeb");
+            }
         }
     }
 
